@@ -119,24 +119,9 @@ public class GameData : MonoBehaviour
 				try
 				{
 					Game.Instance.IsLeftHandMode = true;
-					RectTransform rect;
-					foreach (var stack in FinalStack.Instance)
-					{
-						rect = stack.GetComponent<RectTransform>();
-						// Negating anchored x mirrors the layout, so a stack at x=120 moves to
-						// -120. This must run exactly once per load, because a second pass would
-						// undo it.
-						rect.anchoredPosition = new Vector2(-rect.anchoredPosition.x, rect.anchoredPosition.y);
-					}
-					foreach (var stack in CardsStack.Instance)
-					{
-						rect = stack.GetComponent<RectTransform>();
-						rect.anchoredPosition = new Vector2(-rect.anchoredPosition.x, rect.anchoredPosition.y);
-					}
-					rect = OpenedStack.Instance.GetComponent<RectTransform>();
-					rect.anchoredPosition = new Vector2(-rect.anchoredPosition.x, rect.anchoredPosition.y);
-					rect = ClosedStack.Instance.GetComponent<RectTransform>();
-					rect.anchoredPosition = new Vector2(-rect.anchoredPosition.x, rect.anchoredPosition.y);
+					// This mirrors the layout and must run exactly once per load, because a second
+					// pass would undo it.
+					Settings.MirrorStacks();
 				}
 				catch (System.Exception e)
 				{
@@ -268,12 +253,12 @@ public class GameData : MonoBehaviour
 	IEnumerator DailyWonServerSave(DailyGameResult dailyGameResult, DateTime dailyDate)
 	{
 		Debug.Log(dailyGameResult);
-		string serverGlobalPath = "users/" + playerId + "/daily/+ " + Technical.ConvertDateTimeToDateString(dailyDate) + playerId;
+		string serverGlobalPath = "daily/" + Technical.ConvertDateTimeToDateString(dailyDate) + "/users/" + playerId;
 		string serverUserPath = "users/" + playerId + "/daily/" + Technical.ConvertDateTimeToDateString(dailyDate);
 		string crownsCountPath = "users/" + playerId;
 
 		DailyGameResult dailyGameOld = null;
-		yield return FirebaseDatabaseScript.Instance.GetDailyData(dailyDate, dailyGameOld);
+		yield return FirebaseDatabaseScript.Instance.GetDailyData(dailyDate, result => dailyGameOld = result);
 		// -1 means crowns were not read. The crowns count is written back only after a successful
 		// read.
 		int crowns = -1;

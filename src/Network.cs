@@ -137,7 +137,7 @@ public class Network : MonoBehaviour
 	/// </summary>
 	public static bool IsInternetConnected()
 	{
-		HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create("https://www.google.com/");
+		HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(Constants.CONNECTION_CHECK_URL);
 		try
 		{
 			using (HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse())

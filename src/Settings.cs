@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -71,6 +72,33 @@ public class Settings : MonoBehaviour
 	public void SwitchDrawThree()
 	{
 		IsDrawThree = !IsDrawThree;
+	}
+	public void SwitchHandMode()
+	{
+		Game.Instance.IsLeftHandMode = !Game.Instance.IsLeftHandMode;
+		MirrorStacks();
+		// Cards exist only after PreStart.
+		if (Game.state != Game.State.PreStart)
+		{
+			foreach (Card card in Card.cards)
+			{
+				card.RefreshPosition();
+			}
+			OpenedStack.Instance.AlignCards();
+		}
+	}
+	// Negating every stack's anchored x mirrors the layout, so a stack at x=120 moves to -120; a
+	// second call undoes it.
+	public static void MirrorStacks()
+	{
+		List<CardsStack> stacks = new List<CardsStack>(CardsStack.Instance);
+		stacks.AddRange(FinalStack.Instance);
+		stacks.Add(OpenedStack.Instance);
+		stacks.Add(ClosedStack.Instance);
+		foreach (CardsStack stack in stacks)
+		{
+			stack.Rect.anchoredPosition = new Vector2(-stack.Rect.anchoredPosition.x, stack.Rect.anchoredPosition.y);
+		}
 	}
 	public void SwitchOrientation()
 	{
