@@ -45,7 +45,7 @@ public sealed class Host : IDisposable
 		string line;
 		while ((line = process.StandardOutput.ReadLine()) != "")
 		{
-			if (line == null) throw new Exception("the host ended: " + Errors);
+			if (line == null || line.StartsWith("error:")) throw new Exception(line ?? "the host ended: " + Errors);
 			lines.Add(line);
 		}
 		return lines;
