@@ -125,6 +125,7 @@ public static class Scene
 		{
 			Day day = Add<Image>("Day" + (i + 1), menus[5], -300 + 100 * (i % 7), 400 - 100 * (i / 7)).gameObject.AddComponent<Day>();
 			day.image = day.GetComponent<Image>();
+			day.image.sprite = modeSprites[0];
 			day.modeSprites = modeSprites;
 			day.numberText = Label("Number", day.gameObject);
 			calendar.days[i] = day;
