@@ -47,8 +47,12 @@ public static class Program
 				int count = words.Count > 2 ? int.Parse(words[2]) : 1;
 				// A double tap reaches the handlers as a first and a second click.
 				for (int c = 1; c <= count; c++)
+				{
 					foreach (var handler in clicked.GetComponents<IPointerClickHandler>())
 						handler.OnPointerClick(new PointerEventData { clickCount = c, pointerDrag = clicked });
+					foreach (Component component in clicked.GetComponents<Component>())
+						if (Scene.buttons.TryGetValue(component.GetType(), out var press)) press(component);
+				}
 				break;
 			case "drag": Drag(Find(words[1]), Find(words[2])); break;
 			case "set":
@@ -68,15 +72,15 @@ public static class Program
 		}
 	}
 
-	// A button's call: the public method on the scene's active instance of the type, or the static one.
+	// A button's call: the public method on the scene's instance of the type (an active one first), or the static one.
 	static void Call(string target, string[] args)
 	{
 		string[] parts = target.Split('.');
 		Type type = typeof(Game).Assembly.GetType(parts[0]) ?? throw new Exception("no type " + parts[0]);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.First(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
-		object instance = method.IsStatic ? null : All().Where(g => g.activeInHierarchy)
-			.Select(g => g.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType)).LastOrDefault(c => c) ?? throw new Exception("no active " + type.Name);
+		object instance = method.IsStatic ? null : All().OrderBy(g => g.activeInHierarchy)
+			.Select(g => g.GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType)).LastOrDefault(c => c) ?? throw new Exception("no " + type.Name);
 		object[] values = method.GetParameters()
 			.Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType))
 			.ToArray();
@@ -95,9 +99,10 @@ public static class Program
 		foreach (var handler in dragged.GetComponents<IEndDragHandler>()) handler.OnEndDrag(data);
 	}
 
+	// The scene's objects, the prefabs left out.
 	static IEnumerable<GameObject> All()
 	{
-		foreach (GameObject root in Engine.Roots)
+		foreach (GameObject root in Engine.Roots.Where(r => r != Scene.prefabs))
 			foreach (GameObject g in Tree(root))
 				yield return g;
 	}
@@ -110,10 +115,13 @@ public static class Program
 				yield return child;
 	}
 
-	// The active object of that name that was drawn last, as a tap would reach it.
+	// The active object of that name that was drawn last, as a tap would reach it; NAME@N is the Nth of them.
 	static GameObject Find(string name)
 	{
-		return All().LastOrDefault(g => g.activeInHierarchy && g.name == name) ?? throw new Exception("no active object " + name);
+		string[] parts = name.Split('@');
+		var found = All().Where(g => g.activeInHierarchy && g.name == parts[0]).ToList();
+		int index = parts.Length > 1 ? int.Parse(parts[1]) - 1 : found.Count - 1;
+		return index >= 0 && index < found.Count ? found[index] : throw new Exception("no active object " + name);
 	}
 
 	static void Print(GameObject g, int depth)

@@ -13,6 +13,11 @@ public static class Scene
 {
 	// What each slider's value-changed event calls, as the scene wires it.
 	public static Dictionary<string, Action> sliderChanged = new Dictionary<string, Action>();
+	// What a tap on a button calls, by the component that the button's click is wired to.
+	public static Dictionary<Type, Action<Component>> buttons = new Dictionary<Type, Action<Component>>
+	{
+		[typeof(ShopElement)] = element => ((ShopElement)element).ChooseElement(),
+	};
 
 	static GameObject Node(string name, GameObject parent, float x = 0, float y = 0)
 	{
@@ -211,9 +216,11 @@ public static class Scene
 		managers.SetActive(true);
 	}
 
+	public static GameObject prefabs;
+
 	static GameObject BuildPrefabs()
 	{
-		var prefabs = new GameObject("Prefabs");
+		prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 
 		Card card = Add<Image>("Card", prefabs).gameObject.AddComponent<Card>();
