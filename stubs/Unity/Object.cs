@@ -178,7 +178,6 @@ namespace UnityEngine
 
 		public void StopCoroutine(IEnumerator routine) => Engine.Stop(Engine.coroutines.Find(c => c.owner == this && c.routine == routine));
 		public void StopCoroutine(Coroutine routine) => Engine.Stop(routine);
-		public void StopAllCoroutines() => Engine.coroutines.FindAll(c => c.owner == this).ForEach(Engine.Stop);
 	}
 
 	public enum Space { World, Self }
@@ -223,8 +222,6 @@ namespace UnityEngine
 			parent_?.children.Remove(this);
 			parent_?.children.Add(this);
 		}
-
-		public int GetSiblingIndex() => parent_ != null ? parent_.children.IndexOf(this) : Engine.Roots.IndexOf(go);
 
 		public void Rotate(Vector3 eulers) => rotation = rotation * Quaternion.Euler(eulers);
 
