@@ -125,6 +125,8 @@ public class Settings : MonoBehaviour
 		}
 		else if (screenOrientation == ScreenOrientation.AutoRotation)
 		{
+			// Leaving AutoRotation stops the checker.
+			CoroutinesManager.Instance.StopCoroutine(CoroutinesManager.Instance.orientationChecker);
 			SetOrientation(ScreenOrientation.Portrait);
 			screenOrientation = ScreenOrientation.Portrait;
 			orientationText.text = "Orientation: Portrait";
@@ -170,8 +172,9 @@ public class Settings : MonoBehaviour
 	private void SetOrientation(ScreenOrientation screenOrientationNew)
 	{
 		Technical.Console(screenOrientationNew.ToString());
-		// The checker is stopped only when the previous mode is not AutoRotation, so its own
-		// calls, made while the mode is AutoRotation, never stop it.
+		// The checker is stopped here only when the previous mode is not AutoRotation, so its own
+		// calls, made while the mode is AutoRotation, never stop it; SwitchOrientation stops it
+		// when the cycle leaves AutoRotation.
 		if (screenOrientation != ScreenOrientation.AutoRotation) CoroutinesManager.Instance.StopCoroutine(CoroutinesManager.Instance.orientationChecker);
 		switch (screenOrientationNew)
 		{
@@ -212,6 +215,8 @@ public class Settings : MonoBehaviour
 				ClosedStack.Instance.Rect.anchoredPosition = ClosedStack.Instance.rectPositionPortrait;
 				break;
 		}
+		// The positions above are right-hand ones; left-hand mode mirrors them again.
+		if (Game.Instance.IsLeftHandMode) MirrorStacks();
 		// The canvas scale factor only reflects the new orientation a frame later.
 		Technical.CallInNextFrame(delegate 
 		{

@@ -42,6 +42,12 @@ public class MenuTests
 		Assert.Equal("-200.0, 285.0)", Position(host, "Eight Diamond"));
 		host.Send("call Settings.SwitchOrientation", "call UI.ShowMenu 2");
 		Assert.Equal("Orientation: Portrait", host.Text("OrientationText"));
+		// Leaving Autorotation stops the checker, so a turn of the device moves nothing.
+		host.Send("device LandscapeLeft", "wait 3.5");
+		Assert.Equal("-300.0, 300.0)", Position(host, "CardsStack1"));
+		// In left-hand mode an orientation change keeps the stacks mirrored.
+		host.Send("call Settings.SwitchHandMode", "call Settings.SwitchOrientation");
+		Assert.Equal("500.0, 450.0)", Position(host, "ClosedStack"));
 	}
 
 	[Fact]
