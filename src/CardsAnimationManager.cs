@@ -10,7 +10,7 @@ using UnityEngine.Playables;
 public class CardsAnimationManager : MonoBehaviour
 {
     // Instance
-    private CardsAnimationManager currentManager;
+    private static CardsAnimationManager currentManager;
 
     // Scripting
     private static System.Random rand = new System.Random();
@@ -49,7 +49,8 @@ public class CardsAnimationManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        currentManager = null;
+        if (currentManager == this)
+            currentManager = null;
     }
 
     public enum Type

@@ -32,7 +32,6 @@ public class ClosedStack : CardsStack, IPointerClickHandler
 				Card card = cards[cards.Count - 1];
 				card.PutOn(OpenedStack.Instance);
 				card.SetOpened(true);
-				// AlignCards moves only a waste of three or more.
 				card.RefreshPosition();
 			}
 			OpenedStack.Instance.AlignCards();

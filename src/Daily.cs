@@ -70,6 +70,8 @@ public class Daily : MonoBehaviour
     public void RefreshDaily()
     {
         CoroutinesManager.Instance.StopCoroutine(CoroutinesManager.Instance.dailyChallengeRefresher);
+        // A fresh iterator, as a finished or stopped one can't run from the start again.
+        CoroutinesManager.Instance.dailyChallengeRefresher = RefreshDailyServer();
         CoroutinesManager.Instance.StartCoroutine(CoroutinesManager.Instance.dailyChallengeRefresher);
     }
 

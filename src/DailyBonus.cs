@@ -110,6 +110,13 @@ public class DailyBonus : MonoBehaviour
         // A missing or empty value means no streak. Non-numeric text throws.
         int? entersSeriesNumber = (readRequestEntersSeries?.value == null || readRequestEntersSeries.value == string.Empty) ? (int?)null : Convert.ToInt32(readRequestEntersSeries.value);
         entersSeries = (SeriesEnters?)entersSeriesNumber;
+        // A gap of two or more days starts the streak again, as if there were no entry.
+        DateTime? dateCurrent = NetworkTime.DateCurrent;
+        if (latestEnter != null && dateCurrent != null && (((DateTime)dateCurrent).Date - ((DateTime)latestEnter).Date).Days > 1)
+        {
+            latestEnter = null;
+            entersSeries = null;
+        }
         if (entersSeries == null)
             boxes[0].sprite = boxShadowSprite;
         else

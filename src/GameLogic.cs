@@ -89,7 +89,7 @@ public class GameLogic : MonoBehaviour
 
 		for (int i = 0; i < 52; i++)
 		{
-			int second = rand.Next(0, 51);
+			int second = rand.Next(0, 52);
 			Swap(ref Game.Instance.deck[i].number, ref Game.Instance.deck[second].number);
 			Swap(ref Game.Instance.deck[i].suit, ref Game.Instance.deck[second].suit);
 		}

@@ -25,7 +25,8 @@ public class NetworkPopUp : MonoBehaviour
     }
     private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
     }
 
     // Public static functions
@@ -45,7 +46,7 @@ public class NetworkPopUp : MonoBehaviour
     {
         // The callback runs before the popup is destroyed.
         eventAfterClosing();
-        Destroy(Instance.gameObject);
+        Destroy(gameObject);
     }
 
     // IEnumerator's

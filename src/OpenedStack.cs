@@ -28,12 +28,12 @@ public class OpenedStack : CardsStack
 
 			cards[i].StartCoroutine(cards[i].SmoothMoveRect(new Vector2(newX, newY), 0.15f));
 		}
-		if (cards.Count > 2)
+		if (cards.Count > 0)
 		{
-			for (int i = cards.Count - 3; i <= cards.Count - 1; i++)
+			for (int i = Mathf.Max(cards.Count - 3, 0); i <= cards.Count - 1; i++)
 			{
-				// The last three cards get offsets of 0, 1 and 2 deltas, negated in left-hand mode
-				// so the fan mirrors with the layout.
+				// The last three cards get offsets of 0, 1 and 2 deltas (a shorter waste the last of
+				// these), negated in left-hand mode so the fan mirrors with the layout.
 				newX = Rect.anchoredPosition.x + (i - cards.Count + 3) * Constants.CARDS_STACK_POSITION_DELTA_HORIZONTAL
 					* (Game.Instance.IsLeftHandMode ? -1 : 1);
 				newY = Rect.anchoredPosition.y;

@@ -151,6 +151,8 @@ public class Settings : MonoBehaviour
 		while (!videoPlayer.isPrepared)
 		{
 			yield return null;
+			// The close button destroys the player while it prepares.
+			if (!videoPlayer) yield break;
 		}
 		videoPlayer.Play();
 		// Rewind video and audio to 0 together after Play so they start in step.

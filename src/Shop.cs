@@ -154,6 +154,9 @@ public class Shop : MonoBehaviour
 	{
 		foreach (ShopElement element in elements)
 		{
+			// The miniature's texture and sprite were made for this element alone.
+			Destroy(element.image.sprite.texture);
+			Destroy(element.image.sprite);
 			Destroy(element.gameObject);
 		}
 		elements.Clear();

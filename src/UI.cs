@@ -189,6 +189,7 @@ public class UI : MonoBehaviour
 	public void HideAutoPopUp()
 	{
 		if (autoPopUpState != PositionState.End) return;
+		autoPopUpState = PositionState.Movement;
 		StartCoroutine(autoPopUp.GetComponent<RectTransform>().SmoothMoveRectDelta(new Vector2(0f, -250f),
 										  0.3f, 0f, () => autoPopUpState = PositionState.Start));
 	}

@@ -73,19 +73,19 @@ public class GameTests
 	public void DragsMoveLegalCardsAndRunsAndSendTheOthersBack()
 	{
 		using Host host = Host.Offline();
-		host.Send("call Game.StartGame 2 false false false");
+		host.Send("call Game.StartGame 388 false false false");
 		var before = host.Screen("Board").Order();
-		host.Send("drag \"Nine Spade\" \"Ten Club\"", "drag \"Six Club\" \"Ten Diamond\"");
+		host.Send("drag \"Jack Diamond\" \"Queen Heart\"", "drag \"Six Club\" \"Ten Diamond\"");
 		host.Board();
 		// Same colour, and a wrong rank: both slide back to where they were.
 		Assert.Equal(before, host.Screen("Board").Order());
-		host.Send("drag \"Eight Diamond\" \"Nine Spade\"", "drag \"Nine Spade\" \"Ten Diamond\"", "drag \"Two Club\" CardsStack1");
+		host.Send("drag \"Eight Heart\" \"Nine Spade\"", "drag \"Nine Spade\" \"Ten Diamond\"", "drag \"Six Spade\" CardsStack1");
 		var board = host.Board();
-		Assert.Equal(new[] { "Ten Diamond", "Nine Spade", "Eight Diamond" }, Names(board["CardsStack4"]).TakeLast(3));
+		Assert.Equal(new[] { "Ten Diamond", "Nine Spade", "Eight Heart" }, Names(board["CardsStack6"]).TakeLast(3));
 		Assert.Empty(board["CardsStack1"]);
 		// The card left behind turns up; a card other than a King can't go on an empty column.
-		Assert.True(board["CardsStack2"].Single().open);
-		Assert.Equal("Two Club", board["CardsStack7"][^1].name);
+		Assert.True(board["CardsStack5"][^1].open);
+		Assert.Equal("Six Spade", board["CardsStack7"][^1].name);
 		Assert.Equal("2", Steps(host));
 	}
 
@@ -93,10 +93,10 @@ public class GameTests
 	public void ADoubleTapSendsACardToTheFoundationThatTakesIt()
 	{
 		using Host host = Host.Offline();
-		host.Send("call Game.StartGame 40 false false false", "click \"Ace Club\" 2", "click \"Two Club\" 2", "click \"Two Spade\" 2");
+		host.Send("call Game.StartGame 113 false false false", "click \"Ace Club\" 2", "click \"Two Club\" 2", "click \"Two Diamond\" 2");
 		var board = host.Board();
 		Assert.Equal(new[] { "Ace Club", "Two Club" }, Names(board["FinalStack1"]));
-		Assert.Equal("Two Spade", board["CardsStack3"][^1].name);
+		Assert.Equal("Two Diamond", board["CardsStack1"][^1].name);
 		Assert.True(board["CardsStack5"][^1].open);
 	}
 
@@ -104,12 +104,12 @@ public class GameTests
 	public void KingsFillEmptyColumnsAndAcesEmptyFoundations()
 	{
 		using Host host = Host.Offline();
-		host.Send("call Game.StartGame 28 false false false", "drag \"Nine Heart\" FinalStack2", "drag \"Ace Diamond\" FinalStack2",
-			"drag \"Nine Heart\" CardsStack1", "drag \"King Spade\" CardsStack1");
+		host.Send("call Game.StartGame 197 false false false", "drag \"Nine Spade\" FinalStack2", "drag \"Ace Spade\" FinalStack2",
+			"drag \"Nine Spade\" CardsStack1", "drag \"King Diamond\" CardsStack1");
 		var board = host.Board();
-		Assert.Equal(new[] { "Ace Diamond" }, Names(board["FinalStack2"]));
-		Assert.Equal(new[] { "King Spade" }, Names(board["CardsStack1"]));
-		Assert.Equal("Nine Heart", board["CardsStack4"][^1].name);
+		Assert.Equal(new[] { "Ace Spade" }, Names(board["FinalStack2"]));
+		Assert.Equal(new[] { "King Diamond" }, Names(board["CardsStack1"]));
+		Assert.Equal("Nine Spade", board["CardsStack4"][^1].name);
 	}
 
 	[Fact]

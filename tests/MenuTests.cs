@@ -98,7 +98,8 @@ public class MenuTests
 		Assert.Equal("Game,AutoPopUp", Menus());
 		host.Send("call UI.ShowAutoPopUp", "wait 0.5");
 		Assert.Equal("0.0, -450.0)", Position(host, "AutoPopUp"));
-		host.Send("call UI.HideAutoPopUp", "wait 0.5");
+		// A second hide while the first one slides is ignored.
+		host.Send("call UI.HideAutoPopUp", "call UI.HideAutoPopUp", "wait 1");
 		Assert.Equal("0.0, -700.0)", Position(host, "AutoPopUp"));
 		host.Send("call UI.CloseGame");
 		Assert.Throws<Exception>(() => host.Screen());

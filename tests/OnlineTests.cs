@@ -49,8 +49,14 @@ public class OnlineTests
 	[Fact]
 	public void TheBonusStreakGoesOnAfterYesterdayOnly()
 	{
+		// After a gap the bonus shows again, with the streak started over.
 		using (Host late = new Host(Player("\"latestEnter\":\"" + Key(DateTime.Today.AddDays(-2)) + "\",\"entersSeries\":\"2\"")))
-			Assert.DoesNotContain(late.Screen(), l => l.Contains("DailyBonus"));
+		{
+			Assert.Contains("    Box1 [BoxShadow] (-300.0, 0.0)", late.Screen());
+			late.Send("call DailyBonus.GetBonus");
+			Assert.Equal("500", late.Text("Coins"));
+			Assert.Contains("\"entersSeries\":\"0\"", late.Database);
+		}
 		using Host host = new Host(Player("\"latestEnter\":\"" + Key(DateTime.Today.AddDays(-1)) + "\",\"entersSeries\":\"2\""));
 		var boxes = host.Screen("DailyBonus");
 		Assert.Equal(new[] { "BoxUnlocked", "BoxUnlocked", "BoxUnlocked", "BoxShadow", "BoxDefault" },
@@ -82,6 +88,11 @@ public class OnlineTests
 		Assert.Equal("Unsolved", host.Text("SolvedText"));
 		host.Send("click Day4");
 		Assert.Equal("Unsolved", host.Text("SolvedText"));
+		// A later refresh reads the database again.
+		File.WriteAllText(Path.Combine(host.Folder, "database.json"), "{\"users\":{\"0\":{\"crowns\":\"7\",\"daily\":{\"" + Key(Day(4)) + "\":{\"isOnTime\":true}}}}}");
+		host.Send("call Daily.RefreshDaily", "wait 0.1");
+		Assert.Equal(new[] { "7", "1" }, new[] { "CrownsAllTime", "CrownsMonth" }.Select(host.Text));
+		Assert.Contains("  Day4 [Crown] (0.0, 400.0)", host.Screen("DailyChallenge"));
 	}
 
 	[Fact]

@@ -71,11 +71,13 @@ namespace UnityStandIn
 					g.t.parent_?.children.Remove(g.t);
 					Kill(g);
 				}
-				else
+				else if (o is Component c)
 				{
-					Kill((Component)o);
-					((Component)o).go.components.Remove((Component)o);
+					Kill(c);
+					c.go.components.Remove(c);
 				}
+				else
+					o.destroyed = true;
 			}
 			key = null;
 		}
