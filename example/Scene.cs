@@ -260,7 +260,7 @@ public static class Scene
 		Add<Image>("ShopElementShadow", prefabs).sprite = Blank("Shadow");
 
 		VideoPlayer video = Add<VideoPlayer>("VideoCamera", prefabs);
-		sss videoSound = video.gameObject.AddComponent<sss>();
+		VideoWithAudio videoSound = video.gameObject.AddComponent<VideoWithAudio>();
 		videoSound.videoPlayer = video;
 		videoSound.audioSource = video.gameObject.AddComponent<AudioSource>();
 		return prefabs;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Video;
 
-public class sss : MonoBehaviour
+public class VideoWithAudio : MonoBehaviour
 {
     public VideoPlayer videoPlayer;
     public AudioSource audioSource;
