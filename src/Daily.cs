@@ -77,8 +77,6 @@ public class Daily : MonoBehaviour
 
     private IEnumerator RefreshDailyServer()
     {
-        bool __TRUE__ = true;
-
         // Refresh days
         DateTime counterDate = Calendar.Instance.dateCurrent;
         // Reset before counting, so repeated refreshes don't accumulate.
@@ -112,7 +110,7 @@ public class Daily : MonoBehaviour
                 }
                 else
                 {
-                    if (isOnTimeInfo != __TRUE__)
+                    if (!isOnTimeInfo)
                         continue;
                 }
                 Calendar.Instance.days[i - 1].SetMode(Day.Mode.Crown);
@@ -145,15 +143,13 @@ public class Daily : MonoBehaviour
 
     private IEnumerator GetDailyData(DateTime date)
     {
-        bool __TRUE__ = true;
-
         // For preview
         FirebaseDatabaseScript.ReadRequest<bool?> databaseRequest = new FirebaseDatabaseScript.ReadRequest<bool?>
             ("daily/" + Technical.ConvertDateTimeToDateString(date) + "/users/" + GameData.playerId, "isOnTime");
         yield return FirebaseDatabaseScript.ReadValue(databaseRequest);
         Debug.Log(databaseRequest.value);
         // Any stored value, true or false, counts as solved. Only a missing record shows Unsolved.
-        if (databaseRequest.value == __TRUE__ || databaseRequest.value == false)
+        if (databaseRequest.value == true || databaseRequest.value == false)
             isSolvedText.text = "Solved";
         else
             isSolvedText.text = "Unsolved";
