@@ -140,15 +140,14 @@ public class GameLogic : MonoBehaviour
 			}
 		}
 
-		int emptyDecksAmount = 4;
-		int emptyStacksAmount = 8;
+		int nonEmptyDecksAmount = 4;
+		int enabledStacksAmount = 8;
 		for (int i = 0; i < 52; i++)
 		{
 			CardSerialized temp = null;
-			// The result is an index among piles that still have cards; the counter holds that
-			// count despite its name. For example, if piles 0 and 2 are empty, card=1 selects pile
-			// 3.
-			var card = rand.Next(emptyDecksAmount);
+			// The result is an index among piles that still have cards. For example, if piles 0 and
+			// 2 are empty, card=1 selects pile 3.
+			var card = rand.Next(nonEmptyDecksAmount);
 			for (int j = 0; j < 4; j++)
 			{
 				if (decks[j].IsHasCards)
@@ -159,7 +158,7 @@ public class GameLogic : MonoBehaviour
 						decks[j].RemoveLastCard();
 						if (!decks[j].IsHasCards)
 						{
-							emptyDecksAmount -= 1;
+							nonEmptyDecksAmount -= 1;
 						}
 						break;
 					}
@@ -171,7 +170,7 @@ public class GameLogic : MonoBehaviour
 			}
 
 			// The same selection scheme, counting only slots that still have room (IsEnabled).
-			var stack = rand.Next(emptyStacksAmount);
+			var stack = rand.Next(enabledStacksAmount);
 
 			for (int j = 0; j < 8; j++)
 			{
@@ -182,7 +181,7 @@ public class GameLogic : MonoBehaviour
 						stacks[j].cardsSerialized.Add(temp);
 						if (!stacks[j].IsEnabled)
 						{
-							emptyStacksAmount -= 1;
+							enabledStacksAmount -= 1;
 						}
 						break;
 					}
@@ -217,7 +216,7 @@ public class GameLogic : MonoBehaviour
 		System.Random rand = new System.Random(randomSeed);
 
 		DeckSerialized[] decks = new DeckSerialized[4];
-		DeckSerialized test = new DeckSerialized();
+		DeckSerialized stock = new DeckSerialized();
 
 		for (int i = 0; i < 4; i++)
 		{
@@ -229,12 +228,12 @@ public class GameLogic : MonoBehaviour
 			decks[i / 13].cardsSerialized.Add(new CardSerialized(i % 13, i / 13));
 		}
 
-		int emptyDecksAmount = 4;
-		int emptyStacksAmount = 8;
+		int nonEmptyDecksAmount = 4;
+		int enabledStacksAmount = 8;
 		for (int i = 0; i < 52; i++)
 		{
 			CardSerialized temp = null;
-			var card = rand.Next(emptyDecksAmount);
+			var card = rand.Next(nonEmptyDecksAmount);
 			for (int j = 0; j < 4; j++)
 			{
 				if (decks[j].IsHasCards)
@@ -245,7 +244,7 @@ public class GameLogic : MonoBehaviour
 						decks[j].RemoveLastCard();
 						if (!decks[j].IsHasCards)
 						{
-							emptyDecksAmount -= 1;
+							nonEmptyDecksAmount -= 1;
 						}
 						break;
 					}
@@ -256,7 +255,7 @@ public class GameLogic : MonoBehaviour
 				}
 			}
 
-			var stack = rand.Next(emptyStacksAmount);
+			var stack = rand.Next(enabledStacksAmount);
 
 			if (i < 28)
 			{
@@ -264,17 +263,17 @@ public class GameLogic : MonoBehaviour
 			}
 			else
 			{
-				test.cardsSerialized.Add(temp);
+				stock.cardsSerialized.Add(temp);
 			}
 		}
 		for (int i = 0; i < 24; i++)
 		{
 			// Each of the 24 stock positions is swapped with a random position in 0..23.
-			Technical.SwapInList(test.cardsSerialized, i, rand.Next(24));
+			Technical.SwapInList(stock.cardsSerialized, i, rand.Next(24));
 		}
 		for (int j = 0; j < 24; j++)
 		{
-			Game.Instance.deck.cardsSerialized.Add(test[j]);
+			Game.Instance.deck.cardsSerialized.Add(stock[j]);
 		}
 
 		MixFinalDeck(_complexity, rand);
@@ -322,14 +321,14 @@ public class GameLogic : MonoBehaviour
 			}
 		}
 
-		int emptyDecksAmount = 4;
+		int nonEmptyDecksAmount = 4;
 		// This starts at 7 because slot 0 is filled separately and never takes tableau cards.
-		int emptyStacksAmount = 7;
+		int enabledStacksAmount = 7;
 		DeckSerialized tempStack = new DeckSerialized();
 		for (int i = 28; i < 52; i++)
 		{
 			CardSerialized temp = null;
-			var card = rand.Next(emptyDecksAmount);
+			var card = rand.Next(nonEmptyDecksAmount);
 			for (int j = 0; j < 4; j++)
 			{
 				if (decks[j].cardsSerialized.Count > 7)
@@ -340,7 +339,7 @@ public class GameLogic : MonoBehaviour
 						decks[j].RemoveLastCard();
 						if (decks[j].cardsSerialized.Count == 7)
 						{
-							emptyDecksAmount -= 1;
+							nonEmptyDecksAmount -= 1;
 						}
 						break;
 					}
@@ -361,11 +360,10 @@ public class GameLogic : MonoBehaviour
 			};
 		for (int i = 0; i < tempStackPositions.Count; i++)
 		{
-			var temp1 = UnityEngine.Random.Range(0, tempStackPositions.Count);
-			var temp2 = 0;
-			temp2 = tempStackPositions[i];
-			tempStackPositions[i] = tempStackPositions[temp1];
-			tempStackPositions[temp1] = temp2;
+			var randomIndex = UnityEngine.Random.Range(0, tempStackPositions.Count);
+			var position = tempStackPositions[i];
+			tempStackPositions[i] = tempStackPositions[randomIndex];
+			tempStackPositions[randomIndex] = position;
 		}
 
 		foreach (var i in tempStackPositions)
@@ -373,11 +371,11 @@ public class GameLogic : MonoBehaviour
 			stacks[0].cardsSerialized.Add(tempStack.cardsSerialized[i]);
 		}
 
-		emptyDecksAmount = 4;
+		nonEmptyDecksAmount = 4;
 		for (int i = 0; i < 28; i++)
 		{
 			CardSerialized temp = null;
-			var card = rand.Next(emptyDecksAmount);
+			var card = rand.Next(nonEmptyDecksAmount);
 			for (int j = 0; j < 4; j++)
 			{
 				if (decks[j].IsHasCards)
@@ -388,7 +386,7 @@ public class GameLogic : MonoBehaviour
 						decks[j].RemoveLastCard();
 						if (!decks[j].IsHasCards)
 						{
-							emptyDecksAmount -= 1;
+							nonEmptyDecksAmount -= 1;
 						}
 						break;
 					}
@@ -399,7 +397,7 @@ public class GameLogic : MonoBehaviour
 				}
 			}
 
-			var stack = rand.Next(emptyStacksAmount);
+			var stack = rand.Next(enabledStacksAmount);
 
 			for (int j = 1; j < 8; j++)
 			{
@@ -410,7 +408,7 @@ public class GameLogic : MonoBehaviour
 						stacks[j].cardsSerialized.Add(temp);
 						if (!stacks[j].IsEnabled)
 						{
-							emptyStacksAmount -= 1;
+							enabledStacksAmount -= 1;
 						}
 						break;
 					}
@@ -618,7 +616,7 @@ public class GameLogic : MonoBehaviour
 		{
 			if (targetStack.cards.Count == 0)
 			{
-				if ((int)card.cardData.number == (int)CardData.Number.Ace)
+				if (card.cardData.number == CardData.Number.Ace)
 				{
 					return true;
 				}
