@@ -168,8 +168,8 @@ public class Shop : MonoBehaviour
 		// Five columns: element n sits at width*(0.5+n%5)/5, row n/5. E.g. n=7, width 1000 gives
 		// x=500 on row 1.
 		element.GetComponent<RectTransform>().anchoredPosition = new Vector2(elementsParentWidth * (0.5f + elements.Count % 5) / 5f, -Constants.SHOP_SPACING * (elements.Count / 5));
-		// 250 units per row, e.g. the sixth element makes 500.
-		elementsParent.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 250 * (1 + elements.Count / 5));
+		// One spacing per row, e.g. the sixth element makes 500.
+		elementsParent.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Constants.SHOP_SPACING * (1 + elements.Count / 5));
 		byte[] imageData = File.ReadAllBytes(resource.PathLocal);
 		Texture2D image = new Texture2D(200, 200);
 		// LoadImage replaces the 200x200 size with the file's own size.

@@ -118,14 +118,14 @@ public class UI : MonoBehaviour
 			switch (menu)
 			{
 				case Menu.Main:
-					// menus[1] is Game, kept visible underneath Main and Settings.
-					Instance.menus[1].SetActive(true);
+					// Game stays visible underneath Main and Settings.
+					Instance.menus[(int)Menu.Game].SetActive(true);
 					break;
 				case Menu.Shop:
 					Shop.Instance.RefreshShop();
 					break;
 				case Menu.Settings:
-					Instance.menus[1].SetActive(true);
+					Instance.menus[(int)Menu.Game].SetActive(true);
 					break;
 				case Menu.DailyChallenge:
                     if (Network.IsInternetConnected())
