@@ -112,11 +112,11 @@ public class Network : MonoBehaviour
 		{
 			if (type == Shop.Type.Backs)
 			{
-				Shop.Instance.purshases.backs.Add(Convert.ToInt32(readRequest.value[i]));
+				Shop.Instance.purchases.backs.Add(Convert.ToInt32(readRequest.value[i]));
 			}
 			else if (type == Shop.Type.Backgrounds)
 			{
-				Shop.Instance.purshases.backgrounds.Add(Convert.ToInt32(readRequest.value[i]));
+				Shop.Instance.purchases.backgrounds.Add(Convert.ToInt32(readRequest.value[i]));
 			}
 		}
 		if (type == Shop.Type.Backs)

@@ -255,20 +255,20 @@ public class Settings : MonoBehaviour
 		Constants.CARDS_STACK_POSITION_DELTA_VERTICAL_CLOSED *= Constants.GetCardsScaleFactor(Screen.orientation);
 		foreach (CardsStack stack in CardsStack.Instance)
 		{
-			Technical.Instance.ReseizeRectTransform(stack.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
+			Technical.Instance.ResizeRectTransform(stack.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
 		}
 		foreach (FinalStack stack in FinalStack.Instance)
 		{
-			Technical.Instance.ReseizeRectTransform(stack.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
+			Technical.Instance.ResizeRectTransform(stack.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
 			stack.particleSystem.transform.localScale *= Constants.GetCardsScaleFactor(Screen.orientation);
 		}
-		Technical.Instance.ReseizeRectTransform(ClosedStack.Instance.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
-		Technical.Instance.ReseizeRectTransform(OpenedStack.Instance.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
+		Technical.Instance.ResizeRectTransform(ClosedStack.Instance.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
+		Technical.Instance.ResizeRectTransform(OpenedStack.Instance.Rect, Constants.GetCardsScaleFactor(Screen.orientation));
 		if (Game.state != Game.State.PreStart)
 		{
 			for (int i = 0; i < Card.cards.Length; i++)
 			{
-				Technical.Instance.ReseizeRectTransform(Card.cards[i].rect, Constants.GetCardsScaleFactor(Screen.orientation));
+				Technical.Instance.ResizeRectTransform(Card.cards[i].rect, Constants.GetCardsScaleFactor(Screen.orientation));
 			}
 		}
 		isCardsSizeIncreased = !isCardsSizeIncreased;

@@ -15,7 +15,7 @@ public class Shop : MonoBehaviour
 	/// <summary>
 	/// Purchased ids per type, serialized whole to JSON under /users/{playerId}/purchases.
 	/// </summary>
-	public Purchases purshases = new Purchases();
+	public Purchases purchases = new Purchases();
 	public GameObject shopElementShadowPrefab, elementPrefab;
 	public Text titleText;
 	public Type type;
@@ -124,7 +124,7 @@ public class Shop : MonoBehaviour
 				// The id is added before serializing so the written JSON includes the new
 				// purchase.
 				selectedElement.ParentList.Add(selectedElement.id);
-				string json = JsonUtility.ToJson(Shop.Instance.purshases);
+				string json = JsonUtility.ToJson(Shop.Instance.purchases);
 				string path = "/users/" + GameData.playerId + "/purchases";
 				FirebaseDatabaseScript.WriteRequest<string> request = new FirebaseDatabaseScript.WriteRequest<string>(path, json, true);
 				FirebaseDatabaseScript.WriteValue(request);
@@ -183,10 +183,10 @@ public class Shop : MonoBehaviour
 		switch (type)
 		{
 			case Type.Backgrounds:
-				element.IsPurchased = purshases.backgrounds.Contains(element.id);
+				element.IsPurchased = purchases.backgrounds.Contains(element.id);
 				break;
 			case Type.Backs:
-				element.IsPurchased = purshases.backs.Contains(element.id);
+				element.IsPurchased = purchases.backs.Contains(element.id);
 				break;
 		}
 		elements.Add(element);

@@ -35,9 +35,9 @@ public class ShopElement : MonoBehaviour
 			switch (type)
 			{
 				case Shop.Type.Backs:
-					return Shop.Instance.purshases.backs;
+					return Shop.Instance.purchases.backs;
 				case Shop.Type.Backgrounds:
-					return Shop.Instance.purshases.backgrounds;
+					return Shop.Instance.purchases.backgrounds;
 				default:
 					Debug.LogError("Type is not specified");
 					return null;

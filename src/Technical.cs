@@ -83,7 +83,7 @@ public class Technical : MonoBehaviour
         action();
     }
 
-    public void ReseizeRectTransform(RectTransform rect, float scale)
+    public void ResizeRectTransform(RectTransform rect, float scale)
     {
         rect.sizeDelta *= scale;
     }
