@@ -53,25 +53,18 @@ public class Network : MonoBehaviour
 
 		for (int i = 0; i < strings.Length; i++)
 		{
-			var res = new Resources.Resource(Resources.Type.Background)
-			{
-				fileName = "Background_" + (i + 1) + ".png",
-				pathRelativeFolder = "Backgrounds/",
-				cost = Convert.ToInt32(strings[i])
-			}
-			;
-			var res1 = new Resources.Resource(Resources.Type.BackgroundMiniature)
+			var res = new Resources.Resource(Resources.Type.BackgroundMiniature)
 			{
 				fileName = "Background_" + (i + 1) + ".png",
 				pathRelativeFolder = "Backgrounds/Miniatures/",
 				cost = Convert.ToInt32(strings[i])
 			}
 			;
-			if (!res1.IsExistOnDevice)
+			if (!res.IsExistOnDevice)
 			{
 				// Item downloads are started but not awaited, so they finish in any order after
 				// this coroutine ends.
-				StartCoroutine(FirebaseStorageScript.DownloadFile(res1));
+				StartCoroutine(FirebaseStorageScript.DownloadFile(res));
 			}
 		}
 
