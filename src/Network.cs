@@ -29,8 +29,8 @@ public class Network : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each line of an index file is the cost of one item. Line i maps to file number i+1, for
-	/// example "Background_1.png". A line that is not a number throws and ends the coroutine.
+	/// Each line of an index file is the cost of one item (see Resources.BuildList). A line that is
+	/// not a number throws and ends the coroutine.
 	/// </summary>
 	IEnumerator DownloadMiniatures()
 	{
@@ -48,18 +48,11 @@ public class Network : MonoBehaviour
 		yield return FirebaseStorageScript.DownloadFile(Resources.backgroundsData);
 		yield return FirebaseStorageScript.DownloadFile(Resources.backsData);
 
-		var strings = System.IO.File.ReadAllLines(Resources.backgroundsData.PathLocal);
-		Debug.Log(strings.Length);
+		var miniatures = Resources.BuildList(Resources.backgroundsData, Resources.Type.BackgroundMiniature, "Backgrounds/Miniatures/", "Background_");
+		Debug.Log(miniatures.Count);
 
-		for (int i = 0; i < strings.Length; i++)
+		foreach (var res in miniatures)
 		{
-			var res = new Resources.Resource(Resources.Type.BackgroundMiniature)
-			{
-				fileName = "Background_" + (i + 1) + ".png",
-				pathRelativeFolder = "Backgrounds/Miniatures/",
-				cost = Convert.ToInt32(strings[i])
-			}
-			;
 			if (!res.IsExistOnDevice)
 			{
 				// Item downloads are started but not awaited, so they finish in any order after
@@ -68,18 +61,11 @@ public class Network : MonoBehaviour
 			}
 		}
 
-		strings = System.IO.File.ReadAllLines(Resources.backsData.PathLocal);
-		Debug.Log(strings.Length);
+		var backs = Resources.BuildList(Resources.backsData, Resources.Type.Back, "Backs/", "Back_");
+		Debug.Log(backs.Count);
 
-		for (int i = 0; i < strings.Length; i++)
+		foreach (var res in backs)
 		{
-			var res = new Resources.Resource(Resources.Type.Back)
-			{
-				fileName = "Back_" + (i + 1) + ".png",
-				pathRelativeFolder = "Backs/",
-				cost = Convert.ToInt32(strings[i])
-			}
-			;
 			if (!res.IsExistOnDevice)
 			{
 				StartCoroutine(FirebaseStorageScript.DownloadFile(res));

@@ -53,7 +53,7 @@ public class Resources
 	}
 
 	// Line i of the index file is the cost of file <prefix><i + 1>.png.
-	static List<Resource> BuildList(Resource data, Type type, string folder, string prefix)
+	public static List<Resource> BuildList(Resource data, Type type, string folder, string prefix)
 	{
 		List<Resource> list = new List<Resource>();
 		string[] lines = File.ReadAllLines(data.PathLocal);
